@@ -119,7 +119,7 @@ public class GameLobby : MonoBehaviour {
         {
             // Once Host or Join is picked, a new scene loads, so no other hosting value is drawn
             // here.
-            if (gameData.host == GameData.HOSTING_CHOICE.NO_HOSTING_YET)
+            if (gameData.host == GameData.HOSTING_CHOICE.UNINITIALIZED)
             {
                 GUILayout.BeginHorizontal();
                 if (GUILayout.Button(new GUIContent(netHostTex, "Host"), GUILayout.MaxWidth(195), GUILayout.MaxHeight(195)))
