@@ -105,7 +105,7 @@ namespace UnityEngine
         {
             int n = screen.Count + 1;
             string line = $"{n,3} {kind}";
-            if (!string.IsNullOrEmpty(text) || image == null) line += " \"" + (text ?? "") + "\"";
+            if (!string.IsNullOrEmpty(text) || image == null) line += " \"" + (text ?? "").Replace("\n", " | ") + "\"";
             if (image != null) line += " [" + image.name + "]";
             if (!string.IsNullOrEmpty(tip)) line += " tip \"" + tip + "\"";
             if (value != null) line += " = " + value;
