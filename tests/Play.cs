@@ -26,6 +26,20 @@ public sealed class Play
         return Out.ToString().Substring(start);
     }
 
+    /// <summary>Sets up a single-player match from the main menu, as a player would.</summary>
+    public static Play Match(string map = "Chokepoint", string difficulty = "Easy", string team = "Team A", string role = "General")
+    {
+        var play = new Play();
+        play.Do("press SkipScreen", "click Start Game", "click Single Player", "click " + map, "click " + difficulty,
+                "click Join " + team, "click " + role, "click Start Game");
+        return play;
+    }
+
+    public static BotTeamController Team(Team team) =>
+        FindAll<BotTeamController>().Single(t => t.team_ == team);
+
+    public static T[] FindAll<T>() where T : Object => (T[])Object.FindObjectsOfType(typeof(T));
+
     public static T Find<T>() where T : Object => (T)Object.FindObjectOfType(typeof(T));
     public static string Screen => string.Join("\n", GUI.LastScreen);
     public static string Scene => Application.loadedLevelName;

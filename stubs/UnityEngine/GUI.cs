@@ -53,6 +53,10 @@ namespace UnityEngine
 
         // ---- The text screen ----
         static List<string> screen = new List<string>();
+        // A control is known by its kind and text and how many alike come before it, so it is
+        // found again when lines above it come or go.
+        static List<string> keys = new List<string>(), lastKeys = new List<string>();
+        static string pendingControl;
         static bool drawing;
         static int pendingNumber = -1, hover = -1;
         static string pendingValue;
@@ -64,7 +68,13 @@ namespace UnityEngine
         static List<int> textFields = new List<int>();
 
         /// <summary>Makes control N of the last screen act in the next pass: clicked, or set to the value.</summary>
-        public static void Act(int number, string value = null) { pendingNumber = number; pendingValue = value; hover = number; }
+        public static void Act(int number, string value = null)
+        {
+            pendingNumber = number;
+            pendingControl = number <= lastKeys.Count ? lastKeys[number - 1] : null;
+            pendingValue = value;
+            hover = number;
+        }
         /// <summary>Types text into the text field N in the next pass, then sends the key as a KeyDown event.</summary>
         public static void Type(int field, string text, char key) { Act(field, text); pendingKey = key; }
         public static bool ActionPending => pendingNumber >= 0 || pendingKey != null;
@@ -92,13 +102,14 @@ namespace UnityEngine
         static void Pass(bool record)
         {
             screen = new List<string>();
+            keys = new List<string>();
             textFields = new List<int>();
             tooltip = "";
             skinValue = null;
             contentColor = Color.white;
             drawing = record;
             Engine.CallGUI();
-            if (record) { LastScreen = screen; LastTextFields = textFields; }
+            if (record) { LastScreen = screen; LastTextFields = textFields; lastKeys = keys; }
         }
 
         internal static int Record(string kind, string text, string value = null, string tip = null, Texture image = null)
@@ -108,6 +119,8 @@ namespace UnityEngine
             if (!string.IsNullOrEmpty(text) || image == null) line += " \"" + (text ?? "").Replace("\n", " | ") + "\"";
             if (image != null) line += " [" + image.name + "]";
             if (!string.IsNullOrEmpty(tip)) line += " tip \"" + tip + "\"";
+            string key = line.Substring(line.IndexOf(' ', 3) + 1);
+            keys.Add(key + "#" + keys.Count(k => k.StartsWith(key + "#")));
             if (value != null) line += " = " + value;
             if (contentColor != Color.white) line += " color " + contentColor;
             screen.Add(line);
@@ -118,7 +131,7 @@ namespace UnityEngine
         static bool Acted(int n, out string value)
         {
             value = pendingValue;
-            if (!drawing || n != pendingNumber) return false;
+            if (!drawing || pendingNumber < 0 || keys[n - 1] != pendingControl) return false;
             pendingNumber = -1;
             return true;
         }
