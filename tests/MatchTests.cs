@@ -75,6 +75,7 @@ public class MatchTests
         play.Do("axis Vertical 1", "wait 2", "axis Vertical 0", "press SlowField");
         HallwayZone hallway = Assert.Single(Play.FindAll<HallwayZone>(), h => h.slowField);
         Entity bot = (Entity)Object.Instantiate(Play.Team(Team.SIDE_A).botPrefab_);
+        bot.gameObject.SetActive(false);
         bot.team_ = Team.SIDE_A;
         hallway.NotifyEntityEntered(bot);
         Assert.Equal(2.5f, bot.GetComponent<SimpleBot>().velocity);

@@ -63,12 +63,12 @@ public class MenuTests
         play.Do("click Centurion", "click Back", "click General");
         Assert.Equal(GameData.PLAYER_ROLE.ROLE_STRATEGY, data.playerRole);
         play.Do("click Start Game");
-        Assert.Contains("SandboxTestScene", play.Out.ToString());
+        Assert.Equal("SandboxTestScene", Play.Scene);
 
         play = new Play();
         play.Do("press SkipScreen", "click Start Game", "click Back");
         Assert.Contains("\"How to Play\"", Play.Screen);
         play.Do("click Start Game", "click Multi Player", "click Host");
-        Assert.Contains("NetworkLobby", play.Out.ToString());
+        Assert.Equal("NetworkLobby", Play.Scene);
     }
 }

@@ -74,3 +74,75 @@ public class RulesTests
         finally { Application.dataPath = dataPath; }
     }
 }
+
+// The rules under the match: shares, room states and the command list's error path.
+public class MatchRulesTests
+{
+    static Room RoomAt(float x, float z) => Play.Find<RoomSystem>().FindRoom(new Vector3(x, 0, z));
+
+    [Fact]
+    public void SharesStayWithinAHundredAndSpawnOnlyInOwnRooms()
+    {
+        var play = Play.Match();
+        BotTeamController a = Play.Team(Team.SIDE_A);
+        int home = RoomAt(0, -139.3f).GetRoomID(), center = RoomAt(0, 0).GetRoomID();
+        Assert.True(a.SetTargetDistribution(center, 70));
+        Assert.Contains("above 100%", play.Do("wait 0") + CaptureLog(play, () => Assert.False(a.SetTargetDistribution(home, 40))));
+        Assert.Contains("set to -1", CaptureLog(play, () => Assert.False(a.SetTargetDistribution(home, -1))));
+        Assert.Contains("unknown room 99", CaptureLog(play, () => Assert.False(a.SetTargetDistribution(99, 10))));
+        Assert.False(a.SetSpawnDistribution(center, 10));
+        Assert.True(a.SetSpawnDistribution(home, 60));
+        Assert.Equal(40, a.GetRemainingSpawnSupply());
+        a.LoseRoom(home);
+        Assert.Equal(100, a.GetRemainingSpawnSupply());
+        Assert.Equal(1, a.botsPerWave_);
+    }
+
+    static string CaptureLog(Play play, System.Action action)
+    {
+        int start = play.Out.ToString().Length;
+        action();
+        return play.Out.ToString().Substring(start);
+    }
+
+    [Fact]
+    public void RoomsGoToBattleWithBothSidesAndAnOwnedRoomFallsThroughNeutral()
+    {
+        var play = Play.Match();
+        Room room = RoomAt(0, 0);
+        Entity a = (Entity)Object.Instantiate(Play.Team(Team.SIDE_A).botPrefab_);
+        Entity b = (Entity)Object.Instantiate(Play.Team(Team.SIDE_B).botPrefab_);
+        a.gameObject.SetActive(false);
+        b.gameObject.SetActive(false);
+        a.team_ = Team.SIDE_A;
+        b.team_ = Team.SIDE_B;
+        room.NotifyEntityEntered(a);
+        Assert.Equal(RoomStatus.CAPTURING, room.status_);
+        room.NotifyEntityEntered(b);
+        Assert.Equal(RoomStatus.BATTLE, room.status_);
+        room.NotifyEntityExited(b);
+        Assert.Equal(RoomStatus.CAPTURING, room.status_);
+        Assert.Equal(Team.SIDE_A, room.attacker_);
+        room.NotifyEntityExited(a);
+        Assert.Equal(RoomStatus.NO_CONFLICT, room.status_);
+
+        play.Do("wait 1");
+        Room home = RoomAt(0, -69.7f);
+        home.controller_ = Team.SIDE_B;
+        Play.Team(Team.SIDE_B).maxBots = 2;
+        home.NotifyEntityEntered(a);
+        play.Do("wait 10.5");
+        Assert.Equal(Team.NO_TEAM, home.controller_);
+        Assert.Equal(RoomStatus.CAPTURING, home.status_);
+        play.Do("wait 10.5");
+        Assert.Equal(Team.SIDE_A, home.controller_);
+    }
+
+    [Fact]
+    public void ACommandOfTheWrongKindIsRefusedWithAnError()
+    {
+        var play = Play.Match();
+        Assert.Contains("The command type BeginTurn is not listed in \"CommandInt\"",
+            CaptureLog(play, () => Play.Find<CommandList>().CommandInt((int)CommandType.BeginTurn, 0, 0)));
+    }
+}
