@@ -187,7 +187,7 @@ public class NetworkLobby : MonoBehaviour
 			gameData.playerTeam = Team.SIDE_A;
 			team = 0;
 			if (Network.peerType != NetworkPeerType.Disconnected) {
-				networkView.RPC("ChangeRoleAndTeam", RPCMode.Others, role, role, myOldTeam, team, gameData.id);
+				networkView.RPC("ChangeRoleAndTeam", RPCMode.Others, role, role, team, myOldTeam, gameData.id);
 			}
 		}
 		if (GUILayout.Button(new GUIContent (teamBTex, "Blue Team"), GUILayout.MaxWidth(130), GUILayout.MaxHeight(64))) {
@@ -195,7 +195,7 @@ public class NetworkLobby : MonoBehaviour
 			gameData.playerTeam = Team.SIDE_B;
 			team = 1;
 			if (Network.peerType != NetworkPeerType.Disconnected) {
-				networkView.RPC("ChangeRoleAndTeam", RPCMode.Others, role, role, myOldTeam, team, gameData.id);
+				networkView.RPC("ChangeRoleAndTeam", RPCMode.Others, role, role, team, myOldTeam, gameData.id);
 			}
 		}
 		GUILayout.FlexibleSpace ();
@@ -326,6 +326,7 @@ public class NetworkLobby : MonoBehaviour
 		gameData.friendlyRTSexists = true;
 		// Server initializes map and difficulty
 		gameData.map = "DefaultMap3";
+		map = 2;
 		gameData.difficulty = GameData.GAME_DIFFICULTY.EASY;
 		gameData.id = currID++;
 	}
@@ -501,6 +502,7 @@ public class NetworkLobby : MonoBehaviour
 			Debug.LogError("Invalid team specified");
 			break;
 		}
+		if(role >= 0 && team >= 0) { this.role = role; this.team = team; }
 		if(role == 0)
 			gameData.friendlyRTSexists = true;
 		else if(role == 1)

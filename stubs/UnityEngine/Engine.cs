@@ -94,6 +94,7 @@ namespace UnityEngine
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
             Input.BeginFrame();
+            Network.Poll();
             bool pending = true;
             while (pending)
             {
