@@ -36,6 +36,7 @@ public static class Scenes
         Engine.RegisterScene("NetworkLobby", NetworkLobby);
         Engine.RegisterScene("SandboxTestScene", Match);
         Engine.RegisterScene("MorganTestScene", Match);
+        Engine.RegisterScene("MapEditor", MapEditor);
     }
 
     static void LogoScreen()
@@ -197,6 +198,14 @@ public static class Scenes
         Add<Entity>(go);
         Add<SimpleAI_FPS>(go);
     });
+
+    static void MapEditor()
+    {
+        GameObject camera = Obj("Main Camera", position: new Vector3(0, 300, 0));
+        camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+        Add<Camera>(camera);
+        Add<MapEditorGUI>(camera);
+    }
 
     // ---- Helpers ----
 

@@ -157,7 +157,8 @@ namespace UnityEngine
 
         internal static void LogException(Exception e)
         {
-            string frame = e.StackTrace?.Split('\n').FirstOrDefault(l => l.Contains(" in ") || l.Contains(" at "))?.Trim();
+            string frame = e.StackTrace?.Split('\n').Select(l => l.Trim())
+                .FirstOrDefault(l => !l.StartsWith("at System.") && !l.StartsWith("at Interop.") && !l.StartsWith("at Microsoft."));
             Debug.LogError(e.GetType().Name + ": " + e.Message + (frame != null ? "\n  " + frame : ""));
         }
 

@@ -136,7 +136,7 @@ namespace UnityEngine
             return true;
         }
 
-        internal static bool DoButton(string text, string tip, Texture image) => Acted(Record("Button", text, null, tip, image), out _);
+        internal static bool DoButton(string text, string tip, Texture image, string where = null) => Acted(Record("Button", text, where, tip, image), out _);
         internal static bool DoToggle(bool value, string text)
         {
             int n = Record("Toggle", text, value ? "on" : "off");
@@ -162,7 +162,7 @@ namespace UnityEngine
             return result;
         }
 
-        public static bool Button(Rect r, string text) => DoButton(text, null, null);
+        public static bool Button(Rect r, string text) => DoButton(text, null, null, "at " + r);
         public static void Box(Rect r, string text) => Record("Box", text);
         public static void Label(Rect r, Texture image) => Record("Label", null, null, null, image);
         public static void DrawTexture(Rect r, Texture image) => Record("Texture", null, r.ToString(), null, image);
