@@ -5,8 +5,6 @@ using Xunit;
 
 public class MatchTests
 {
-    static Room RoomAt(float x, float z) => Play.Find<RoomSystem>().FindRoom(new Vector3(x, 0, z));
-
     [Fact]
     public void MatchSetUpBuildsTheChosenMapAndBothCenturions()
     {
@@ -17,8 +15,8 @@ public class MatchTests
         Assert.True(rooms.roomsConnected);
         Assert.Equal(9, Play.FindAll<RoomData>().Length);
         Assert.Equal(12, Play.FindAll<HallwayZone>().Length);
-        Assert.Equal(Team.SIDE_A, RoomAt(0, -139.3f).controller_);
-        Assert.Equal(Team.NO_TEAM, RoomAt(0, 0).controller_);
+        Assert.Equal(Team.SIDE_A, Play.RoomAt(0, -139.3f).controller_);
+        Assert.Equal(Team.NO_TEAM, Play.RoomAt(0, 0).controller_);
         GameData data = Play.Find<GameData>();
         Assert.False(data.fpsPlayerA.remote);
         Assert.True(data.fpsPlayerB.remote);
@@ -41,27 +39,20 @@ public class MatchTests
         Assert.Equal(4, b.botSupply_);
     }
 
-    // The slider of a room on the General's overlay: drawn from the last room id down to 0.
-    static string SliderOf(int roomId)
-    {
-        var sliders = GUI.LastScreen.Where(l => l.Contains(" Slider ")).ToList();
-        return sliders[sliders.Count - 1 - roomId].Trim().Split(' ')[0];
-    }
-
     [Fact]
     public void BotsWalkTheShortestPathThroughHallways()
     {
         var play = Play.Match();
-        Room center = RoomAt(0, 0);
+        Room center = Play.RoomAt(0, 0);
         play.Do("wait 1");
-        play.Do("set " + SliderOf(center.GetRoomID()) + " 100");
+        play.Do("set " + Play.SliderOf(center.GetRoomID()) + " 100");
         Entity bot = Play.FindAll<Entity>().First(e => e.team_ == Team.SIDE_A && e.GetComponent<SimpleBot>());
         bool sawHallwayLight = false;
         for (int i = 0; i < 60 && bot.room_ != center; i++)
         {
             play.Do("wait 1");
             sawHallwayLight |= Play.FindAll<HallwayZone>().Any(h => h.light.color.r == 0.5f && h.entityListTeamA.Contains(bot));
-            Assert.True(bot.room_ == null || bot.room_ == center || bot.room_.controller_ == Team.SIDE_A || bot.room_ == RoomAt(0, -69.7f));
+            Assert.True(bot.room_ == null || bot.room_ == center || bot.room_.controller_ == Team.SIDE_A || bot.room_ == Play.RoomAt(0, -69.7f));
         }
         Assert.Equal(center, bot.room_);
         Assert.Contains(bot, center.entityListTeamA);

@@ -38,6 +38,15 @@ public sealed class Play
     public static BotTeamController Team(Team team) =>
         FindAll<BotTeamController>().Single(t => t.team_ == team);
 
+    public static Room RoomAt(float x, float z) => Find<RoomSystem>().FindRoom(new Vector3(x, 0, z));
+
+    /// <summary>The line number of a room's slider on the General's overlay, drawn from the last room id down to 0.</summary>
+    public static string SliderOf(int roomId)
+    {
+        var sliders = GUI.LastScreen.Where(l => l.Contains(" Slider ")).ToList();
+        return sliders[sliders.Count - 1 - roomId].Trim().Split(' ')[0];
+    }
+
     public static T[] FindAll<T>() where T : Object => (T[])Object.FindObjectsOfType(typeof(T));
 
     public static T Find<T>() where T : Object => (T)Object.FindObjectOfType(typeof(T));

@@ -5,24 +5,16 @@ using Xunit;
 
 public class PlayTests
 {
-    static Room RoomAt(float x, float z) => Play.Find<RoomSystem>().FindRoom(new Vector3(x, 0, z));
-
-    static string SliderOf(int roomId)
-    {
-        var sliders = GUI.LastScreen.Where(l => l.Contains(" Slider ")).ToList();
-        return sliders[sliders.Count - 1 - roomId].Trim().Split(' ')[0];
-    }
-
     static GameObject Child(Room room, string name) => room.transform.parent.Find(name).gameObject;
 
     [Fact]
     public void BotsCaptureANeutralRoomWhichChangesOwnerLightAndWaveSize()
     {
         var play = Play.Match();
-        Room target = RoomAt(0, -69.7f);
+        Room target = Play.RoomAt(0, -69.7f);
         RoomData marker = Play.FindAll<RoomData>().Single(d => d.room_ == target);
         play.Do("wait 1");
-        play.Do("set " + SliderOf(target.GetRoomID()) + " 100");
+        play.Do("set " + Play.SliderOf(target.GetRoomID()) + " 100");
         bool sawMarker = false;
         for (int i = 0; i < 40 && target.controller_ == Team.NO_TEAM; i++)
         {
@@ -50,7 +42,7 @@ public class PlayTests
         Assert.Equal(0, enemy.GetRemainingSpawnSupply());
         Assert.True(enemy.GetRemainingTargetSupply() < 100);
         play.Do("wait 2");
-        Assert.Contains(Play.FindAll<SimpleBot>(), b => b.GetComponent<Entity>().team_ == Team.SIDE_B && b.roomTarget_ == RoomAt(0, -139.3f));
+        Assert.Contains(Play.FindAll<SimpleBot>(), b => b.GetComponent<Entity>().team_ == Team.SIDE_B && b.roomTarget_ == Play.RoomAt(0, -139.3f));
     }
 
     [Fact]
@@ -59,11 +51,11 @@ public class PlayTests
         var play = Play.Match();
         play.Do("wait 1");
         Assert.Contains("Total Bots: 2", Play.Screen);
-        Room center = RoomAt(0, 0), near = RoomAt(0, -69.7f);
-        play.Do("set " + SliderOf(center.GetRoomID()) + " 75");
+        Room center = Play.RoomAt(0, 0), near = Play.RoomAt(0, -69.7f);
+        play.Do("set " + Play.SliderOf(center.GetRoomID()) + " 75");
         StrategyGameData data = Play.Find<StrategyGameData>();
         Assert.Equal(75f, data.GetTargetPercent(center.GetRoomID()));
-        Assert.Equal(25f, data.GetTargetPercent(RoomAt(0, -139.3f).GetRoomID()));
+        Assert.Equal(25f, data.GetTargetPercent(Play.RoomAt(0, -139.3f).GetRoomID()));
         play.Do("wait 1.5");
         Assert.Equal(75, Play.Team(Team.SIDE_A).MaximumTargetSupplyForRoom(center.GetRoomID()));
 
@@ -85,7 +77,7 @@ public class PlayTests
     {
         var play = Play.Match(role: "Centurion");
         FPSPlayerStatus player = Play.Find<GameData>().fpsPlayerA;
-        Vector3 room = RoomAt(-60.3f, -104.5f).GetPosition();
+        Vector3 room = Play.RoomAt(-60.3f, -104.5f).GetPosition();
         player.transform.position = room + new Vector3(0, 3, -10);
         play.Do("key ]");
         Assert.Equal(2, player.level);
@@ -115,7 +107,7 @@ public class PlayTests
         play.Do("wait 0.1");
         Assert.True(player.GetComponent<AudioSource>().isPlaying && player.GetComponent<AudioSource>().loop);
 
-        RoomAt(0, -139.3f).controller_ = Team.SIDE_B;
+        Play.RoomAt(0, -139.3f).controller_ = Team.SIDE_B;
         player.DamagePlayer(1000);
         play.Do("wait 2");
         Assert.Equal(0f, player.maxHealth);
@@ -158,7 +150,7 @@ public class PlayTests
         Assert.Contains("Mission: Capture Room", Play.Screen);
 
         Vector3 marker = GameObject.FindGameObjectWithTag("PlayerObjectiveMarker").transform.position;
-        RoomAt(marker.x, marker.z).controller_ = Team.SIDE_A;
+        Play.RoomAt(marker.x, marker.z).controller_ = Team.SIDE_A;
         play.Do("wait 0.1");
         Assert.Contains("COMPLETE!", Play.Screen);
         play.Do("wait 3.5");

@@ -78,14 +78,12 @@ public class RulesTests
 // The rules under the match: shares, room states and the command list's error path.
 public class MatchRulesTests
 {
-    static Room RoomAt(float x, float z) => Play.Find<RoomSystem>().FindRoom(new Vector3(x, 0, z));
-
     [Fact]
     public void SharesStayWithinAHundredAndSpawnOnlyInOwnRooms()
     {
         var play = Play.Match();
         BotTeamController a = Play.Team(Team.SIDE_A);
-        int home = RoomAt(0, -139.3f).GetRoomID(), center = RoomAt(0, 0).GetRoomID();
+        int home = Play.RoomAt(0, -139.3f).GetRoomID(), center = Play.RoomAt(0, 0).GetRoomID();
         Assert.True(a.SetTargetDistribution(center, 70));
         Assert.Contains("above 100%", play.Do("wait 0") + CaptureLog(play, () => Assert.False(a.SetTargetDistribution(home, 40))));
         Assert.Contains("set to -1", CaptureLog(play, () => Assert.False(a.SetTargetDistribution(home, -1))));
@@ -109,7 +107,7 @@ public class MatchRulesTests
     public void RoomsGoToBattleWithBothSidesAndAnOwnedRoomFallsThroughNeutral()
     {
         var play = Play.Match();
-        Room room = RoomAt(0, 0);
+        Room room = Play.RoomAt(0, 0);
         Entity a = (Entity)Object.Instantiate(Play.Team(Team.SIDE_A).botPrefab_);
         Entity b = (Entity)Object.Instantiate(Play.Team(Team.SIDE_B).botPrefab_);
         a.gameObject.SetActive(false);
@@ -127,7 +125,7 @@ public class MatchRulesTests
         Assert.Equal(RoomStatus.NO_CONFLICT, room.status_);
 
         play.Do("wait 1");
-        Room home = RoomAt(0, -69.7f);
+        Room home = Play.RoomAt(0, -69.7f);
         home.controller_ = Team.SIDE_B;
         Play.Team(Team.SIDE_B).maxBots = 2;
         home.NotifyEntityEntered(a);
