@@ -142,7 +142,7 @@ public static class Scenes
         GameObject selector = Obj("Selector", room.transform, position: new Vector3(0, 1, 0));
         Add<Light>(Obj("RoomLight", room.transform, position: new Vector3(0, 12, 0)));
         Add<SphereCollider>(room);
-        Add<Room>(room);
+        Add<NetworkView>(room, v => v.observed = Add<Room>(room));
         Add<SelectOnClick_SelectorParent>(room, s => s.selector = selector);
         Quaternion turn = Quaternion.Inverse(new Quaternion(0, -0.7071068f, 0, 0.7071068f));
         for (int i = 0; i < 6; i++)

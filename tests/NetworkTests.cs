@@ -74,4 +74,24 @@ public class NetworkTests
         peer.Do("press Pause", "click Main Menu", "click Yes");
         peer.Until(() => Network.connections.Length == 0, "the player to leave");
     }
+
+    [Fact]
+    public void RoomStatesFromTheServerReachAClient()
+    {
+        var client = new Play();
+        using var host = new OtherPeer(client);
+        port = OtherPeer.FreePort();
+        host.Do("press SkipScreen", "click Start Game", "click Multi Player", "click Host", "set 28 " + port, "click Start Server");
+        host.UntilPrinted("Server Initialized");
+        client.Do("press SkipScreen", "click Start Game", "click Multi Player", "click Join", "set 22 127.0.0.1", "set 24 " + port, "click Connect");
+        host.Until(() => Play.Screen.Contains("Connected to Server"), "the connection");
+        host.Do("click Start Game!");
+        host.Until(() => Play.Scene == "MorganTestScene" && Play.Screen.Contains("Waiting for host to start..."), "the match");
+        host.Do("show", "click Start Game");
+        host.Until(() => Play.Find<ClientCommandList>(), "the start");
+
+        Room room = Play.RoomAt(0, 0);
+        room.controller_ = Team.SIDE_B;
+        host.Until(() => room.controller_ == Team.NO_TEAM, "the server's room state");
+    }
 }

@@ -12,8 +12,6 @@ namespace UnityEngine
         public string text = "";
         public Texture image;
         public string tooltip = "";
-        public GUIContent(string text) { this.text = text; }
-        public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
         public GUIContent(Texture image, string tooltip) { this.image = image; this.tooltip = tooltip; }
     }
 
@@ -28,7 +26,7 @@ namespace UnityEngine
 
     public class GUISkin : Object
     {
-        public GUIStyle box = new GUIStyle(), button = new GUIStyle(), label = new GUIStyle(), textField = new GUIStyle();
+        public GUIStyle box = new GUIStyle(), button = new GUIStyle();
     }
 
     public enum EventType { MouseDown, MouseUp, KeyDown, KeyUp, Repaint, Layout }

@@ -49,7 +49,6 @@ namespace UnityEngine
         internal readonly List<object> values = new List<object>();
         int read;
         public bool isWriting { get; internal set; }
-        public bool isReading => !isWriting;
         public void Serialize(ref int v) { if (isWriting) values.Add(v); else v = Convert.ToInt32(values[read++]); }
         public void Serialize(ref float v) { if (isWriting) values.Add(v); else v = Convert.ToSingle(values[read++]); }
     }

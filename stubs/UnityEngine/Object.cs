@@ -213,7 +213,6 @@ namespace UnityEngine
             return t;
         }
         public Transform FindChild(string name) => Find(name);
-        public int childCount => children.Count;
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 }

@@ -99,7 +99,6 @@ namespace UnityEngine
     {
         public Transform transform;
         public float distance;
-        public Vector3 point;
     }
 
     public static class Physics
@@ -122,7 +121,7 @@ namespace UnityEngine
                 float t = -b - Mathf.Sqrt(disc);
                 if (t < 0 || t > maxDistance || t >= best) continue;
                 best = t;
-                hit = new RaycastHit { transform = c.transform, distance = t, point = origin + d * t };
+                hit = new RaycastHit { transform = c.transform, distance = t };
             }
             return hit.transform != null;
         }
