@@ -50,10 +50,12 @@ namespace UnityEngine
             DoLoad();
         }
 
-        /// <summary>Makes a prefab template: an object outside the scene that never updates and is never found.</summary>
+        /// <summary>Makes a prefab template: an object outside the scene that never updates and is never found.
+        /// One made while a scene is built goes with that scene.</summary>
         public static GameObject Template(GameObject go)
         {
             go.template = true;
+            go.keepOnLoad = !loading;
             return go;
         }
 
@@ -203,7 +205,7 @@ namespace UnityEngine
                 return;
             }
             foreach (GameObject root in roots.ToList())
-                if (!root.keepOnLoad && !root.template) DestroyNow(root);
+                if (!root.keepOnLoad) DestroyNow(root);
             Network.OnLevelLoad();
             loadedLevel = index;
             loadedLevelName = scenes[index].name;
