@@ -116,20 +116,14 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        static void Call(string method)
+        internal static void Call(string method)
         {
             foreach (MonoBehaviour mb in behaviours.ToList())
                 if (mb.started && mb.enabled && Live(mb)) Send(mb, method, null);
         }
 
-        internal static void CallGUI()
-        {
-            foreach (MonoBehaviour mb in behaviours.ToList())
-                if (mb.started && mb.enabled && Live(mb)) Send(mb, "OnGUI", null);
-        }
-
         /// <summary>Sends a message to every live behaviour (network events and the like).</summary>
-        public static void Broadcast(string method, params object[] args)
+        internal static void Broadcast(string method, params object[] args)
         {
             foreach (MonoBehaviour mb in behaviours.ToList())
                 if (Live(mb)) Send(mb, method, args);

@@ -106,7 +106,7 @@ namespace UnityEngine
             skinValue = null;
             contentColor = Color.white;
             drawing = record;
-            Engine.CallGUI();
+            Engine.Call("OnGUI");
             if (record) { LastScreen = screen; LastTextFields = textFields; lastKeys = keys; }
         }
 

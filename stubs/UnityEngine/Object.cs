@@ -62,7 +62,6 @@ namespace UnityEngine
         internal bool keepOnLoad;
         internal bool template;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -103,12 +102,11 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() where T : Component => transform.GetComponentInChildren<T>();
         public Renderer renderer => GetComponent<Renderer>();
 
-        public void SendMessage(string method, SendMessageOptions options = SendMessageOptions.RequireReceiver) => SendMessage(method, null, options);
-        public void SendMessage(string method, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string method, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool received = false;
             foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToList())
-                received |= Engine.Send(mb, method, value == null ? null : new[] { value });
+                received |= Engine.Send(mb, method, null);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + method + " has no receiver!");
         }
@@ -126,7 +124,6 @@ namespace UnityEngine
         public new string name { get => gameObject.name; set => gameObject.name = value; }
 
         public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T GetComponentInChildren<T>() where T : Component => GetComponentsInChildren<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>() where T : Component
         {
@@ -140,7 +137,6 @@ namespace UnityEngine
             Walk(gameObject);
             return found.ToArray();
         }
-        public void SendMessage(string method, SendMessageOptions options = SendMessageOptions.RequireReceiver) => gameObject.SendMessage(method, options);
 
         public Renderer renderer => GetComponent<Renderer>();
         public Light light => GetComponent<Light>();
