@@ -371,13 +371,14 @@ public class BotTeamController : MonoBehaviour
 		{
 			return;
 		}
+		int waveSize = spawnsLeft;
 		
 		/* spawn in all the assigned rooms */
 		foreach(KeyValuePair<int, int> distribution in spawnDistribution_)
 		{
 			// Floor per room, for example 33% of 4 spawns is 1.32, which floors to 1; the leftover
 			// goes to the round robin below.
-			int toSpawn = Mathf.FloorToInt((((float)distribution.Value) / 100.0f) * ((float)spawnsLeft));
+			int toSpawn = Mathf.FloorToInt((((float)distribution.Value) / 100.0f) * ((float)waveSize));
 			
 			// Rooms at 0% or below are skipped, so they get none of the share.
 			if(distribution.Value <= 0)
@@ -515,6 +516,7 @@ public class BotTeamController : MonoBehaviour
 		// The lost room's spawn share goes back into the free supply, so other rooms can take it.
 		spawnSupply_ += spawnDistribution_[roomID];
 		spawnDistribution_[roomID] = 0;
+		queuedSpawnDistribution_[roomID] = 0;
 		botsPerWave_ -= bonusPerRoom_;
 	}
 	

@@ -70,9 +70,10 @@ public class ControllerSwap : MonoBehaviour {
             Transform camera = intoFPS ? origin.Find("FPS Camera") : origin.Find("Strategy Camera");
 
 			if (firstSwitch) {
-				// The step size is tied to the first frame's deltaTime; at 60 fps it is 0.3 /
-				// 0.0167, about 18, so the rotation blend reaches its target right away.
-				rotTd = (0.3f / Time.deltaTime);
+				// The step size is tied to the first frame's deltaTime; at 60 fps it is 0.0167 /
+				// 0.3, so the rotation blend takes about 0.3 seconds, like the position.
+				rotTd = (Time.deltaTime / 0.3f);
+				rotT = 0;
                 camera.position = destination.position;
                 camera.rotation = destination.rotation;
 				firstSwitch = false;
@@ -88,8 +89,6 @@ public class ControllerSwap : MonoBehaviour {
             camera.position = Vector3.SmoothDamp(camera.position, origin.transform.position, ref currVelP, 0.3f);
             camera.rotation = Quaternion.Lerp(camera.rotation, origin.transform.rotation, rotT);
 			
-			// rotT is never reset to zero, so after the first switch the rotation Lerp jumps
-			// straight to the target.
 			rotT += rotTd;
 
             // The switch ends once SmoothDamp's velocity falls below 0.1 on every axis, and the

@@ -75,7 +75,7 @@ public class Entity : MonoBehaviour
 	private void ExitRoom(Room room)
 	{
 		room.NotifyEntityExited(this);
-		room = null;
+		room_ = null;
 		
 		if(hallway_)
 		{

@@ -157,10 +157,10 @@ public class FPSPlayerStatus : MonoBehaviour{
 		
 		// The timer counts down while above zero; once it reaches zero with health at zero the
 		// player respawns on the following frame, so the 1.5 second default is the full death
-		// delay.
+		// delay. A player put out for good (maxHealth 0) never respawns.
 		if (respawnTimer > 0)
 			respawnTimer -= Time.deltaTime;
-		else if(health == 0 && respawnTimer <= 0)
+		else if(health == 0 && respawnTimer <= 0 && maxHealth > 0)
 			RespawnPlayer();
 		
 		if(levelingUpTimer >= 0)
@@ -371,14 +371,16 @@ public class FPSPlayerStatus : MonoBehaviour{
 	
 	//Respawns the player
 	public void RespawnPlayer(){
-		if(!remote){
+		var controlledRooms = transform.GetComponent<Entity>().roomSystem_.GetControlledRooms(team);
+		// Controls come back only when there is a room to respawn in.
+		if(!remote && controlledRooms.Count > 0){
 			GetComponent<CharacterController>().enabled = true;
 			mouseLookCam.enabled = true;
 			mouseLookFps.enabled = true;
 			GetComponent<CharacterMotor>().enabled = true;
 			GetComponent<FPSInputController>().enabled = true;
             GetComponent<FireBullet>().enabled = true;
-		}else{
+		}else if(remote){
 			if(team == Team.SIDE_A)
 				transform.FindChild("RedPlayer").renderer.enabled = true;
 			else
@@ -387,7 +389,6 @@ public class FPSPlayerStatus : MonoBehaviour{
 		GetComponent<Entity>().enabled = true;
 
 		//Respawn!
-		var controlledRooms = transform.GetComponent<Entity>().roomSystem_.GetControlledRooms(team);
 		// With no rooms held by the team there is nowhere to respawn, so the player is put out
 		// permanently.
 		if(controlledRooms.Count == 0){
@@ -410,7 +411,7 @@ public class FPSPlayerStatus : MonoBehaviour{
 		}
 		
 		// This runs after KillPlayerNoRespawn too, and since that set maxHealth to 0, health
-		// becomes 0 as well.
+		// becomes 0 as well and Update respawns the player no more.
 		health = maxHealth;
 		respawnTimer = 0;
 	}

@@ -46,13 +46,13 @@ public class ParticleBeam : MonoBehaviour
 			// Lifetime is distance over speed, so particles die where the ray hit; a 20 unit hit
 			// at speed 40 gives 0.5 seconds.
 			particleSystem.startLifetime = hit.distance / particleSystem.startSpeed;
-			transform.LookAt(target);
 		}
 		else
 		{
 			// On a miss the beam reaches the full range, for example 40 / 40 = 1 second.
 			particleSystem.startLifetime = range / particleSystem.startSpeed;
 		}
+		transform.LookAt(target);
 		
 		particleSystem.Play();
 		

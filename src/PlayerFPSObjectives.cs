@@ -103,6 +103,7 @@ public class PlayerFPSObjectives : MonoBehaviour {
 			
 			if (closestRoom == null && closestHallway == null) {
 				Debug.LogError("Player not in room or hallway");
+				return -1;
 			} else if (closestRoom == null) {
 				closestRoom = closestHallway.roomA;
 			}
@@ -218,6 +219,7 @@ public class PlayerFPSObjectives : MonoBehaviour {
 			
 			if (closestRoom == null && closestHallway == null) {
 				Debug.LogError("Player not in room or hallway");
+				return -1;
 			} else if (closestRoom == null) {
 				closestRoom = closestHallway.roomA;
 			}
@@ -234,8 +236,7 @@ public class PlayerFPSObjectives : MonoBehaviour {
 				// First check for a contested room, there can only be one.
 				if (room.status_ == RoomStatus.BATTLE || room.status_ == RoomStatus.CAPTURING) {
 					// int.MaxValue sorts last, so picking the final entry picks the contested
-					// room; the break stops the scan, leaving closest with one entry and so
-					// failing the check for three.
+					// room; the break stops the scan, and the check for three lets it through.
 					closest.Add (int.MaxValue, roomID);
 					break;
 				}
@@ -256,7 +257,7 @@ public class PlayerFPSObjectives : MonoBehaviour {
 			}
 
 			// Handle the case of not having 3 rooms to defend.
-			if (closest.Count < 3) {
+			if (closest.Count < 3 && !closest.ContainsKey(int.MaxValue)) {
 				playerStatus.GetComponent<PlayerFPSObjectives>().Reset();
 				return -1;
 			}

@@ -413,7 +413,8 @@ public class Room : MonoBehaviour {
                 // CAPTURING.
                 status_ = RoomStatus.NO_CONFLICT;
             }
-            if (pulsateLight) {
+            // A capture begun just above keeps its pulse.
+            if (pulsateLight && controller_ != Team.NO_TEAM) {
                 StopPulsateRoomLight(0);
             }
         } else if (newStatus == RoomStatus.CAPTURING) {

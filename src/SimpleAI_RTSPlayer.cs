@@ -118,9 +118,9 @@ public class SimpleAI_RTSPlayer : MonoBehaviour
 		}
 		
 
-		// Uses the stored target even when toAttack is empty, so it can be null on the first
-		// decision.
-		transform.GetComponent<BotTeamController>().AlterTargetDistribution(attackOne_targetRoom.GetRoomID(), Mathf.FloorToInt(attackPercent));
+		// No target is set while no room has ever been there to attack.
+		if(attackOne_targetRoom != null)
+			transform.GetComponent<BotTeamController>().AlterTargetDistribution(attackOne_targetRoom.GetRoomID(), Mathf.FloorToInt(attackPercent));
 
 		int targetPercent = Mathf.FloorToInt(defensePercent / friendlyRooms.Count);
 		foreach(Room room in friendlyRooms)

@@ -98,7 +98,7 @@ public class StrategyControllerGUI : MonoBehaviour {
       int id = roomSystem.GetMaximumRoomID() - 1;
 
 	  //when camera is disabled, can't convert coordinates!
-      if(strategyCam != null && id > 0){
+      if(strategyCam != null && id >= 0){
 		  while(id >= 0){
 			  
 			  Room room = roomSystem.GetRoomByID(id);

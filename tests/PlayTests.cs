@@ -112,6 +112,10 @@ public class PlayTests
         play.Do("wait 2");
         Assert.Equal(0f, player.maxHealth);
         Assert.False(player.GetComponent<Entity>().enabled);
+        Vector3 outAt = player.transform.position;
+        Play.RoomAt(0, -69.7f).controller_ = Team.SIDE_A;
+        play.Do("axis Vertical 1", "wait 1", "axis Vertical 0");
+        Assert.Equal(outAt, player.transform.position);
     }
 
     [Fact]
@@ -156,6 +160,13 @@ public class PlayTests
         play.Do("wait 3.5");
         Assert.Equal(2, player.level);
         Assert.Equal(500, player.experience);
+
+        Entity enemy = (Entity)Object.Instantiate(Play.Team(Team.SIDE_B).botPrefab_);
+        enemy.gameObject.SetActive(false);
+        enemy.team_ = Team.SIDE_B;
+        Play.RoomAt(0, -139.3f).NotifyEntityEntered(enemy);
+        for (int i = 0; i < 60 && !Play.Screen.Contains("Mission: Defend Room"); i++) play.Do("press NextMission");
+        Assert.Contains("Mission: Defend Room", Play.Screen);
     }
 
     [Fact]
