@@ -33,7 +33,7 @@ public class ClientCommandList : CommandList {
 		while(networkQueue.Count > 0) {
 			networkQueue[0].Request(networkView);
 			networkQueue.RemoveAt (0);
-			if(j <= 0) {
+			if(j <= 1) {
 				break;
 			}
 			j--;

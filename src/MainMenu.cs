@@ -181,6 +181,6 @@ public class MainMenu : MonoBehaviour {
         state = MENU_STATE.MAIN;
 
         //get rid of any game lobby instance on our way back to main menu.
-        Destroy(FindObjectOfType(typeof(GameLobby)));
+        Destroy(((GameLobby)FindObjectOfType(typeof(GameLobby))).gameObject);
     }
 }

@@ -45,7 +45,7 @@ public class MasterCommandList : CommandList {
 		while(networkQueue.Count > 0) {
 			networkQueue[0].Accept(networkView);
 			networkQueue.RemoveAt (0);
-			if(j <= 0) {
+			if(j <= 1) {
 				break;
 			}
 			j--;

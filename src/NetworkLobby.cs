@@ -328,6 +328,7 @@ public class NetworkLobby : MonoBehaviour
 		gameData.map = "DefaultMap3";
 		map = 2;
 		gameData.difficulty = GameData.GAME_DIFFICULTY.EASY;
+		diff = 0;
 		gameData.id = currID++;
 	}
 
@@ -385,7 +386,7 @@ public class NetworkLobby : MonoBehaviour
 
 	void OnPlayerConnected(NetworkPlayer player)
 	{
-		if (gameData.players.Count > 4) {
+		if (gameData.players.Count >= 3) {
 			// Game probably already started or server is full, close connection without game being destroyed
 			Network.CloseConnection (player, true);
 			return;
@@ -429,7 +430,7 @@ public class NetworkLobby : MonoBehaviour
 		networkView.RPC("GiveNewPlayerRoleAndTeam", player, role, team, newPlayer.id);
 		// Give this new player the role and team of all other players
 		foreach (GameData.BoldrNetPlayer player2 in gameData.players) {
-			networkView.RPC ("NewPlayerAdded", player, player2.role == GameData.PLAYER_ROLE.ROLE_STRATEGY ? 0 : 1, player2.team == Team.SIDE_A ? 0 : 1, newPlayer.id);
+			networkView.RPC ("NewPlayerAdded", player, player2.role == GameData.PLAYER_ROLE.ROLE_STRATEGY ? 0 : 1, player2.team == Team.SIDE_A ? 0 : 1, player2.id);
 		}
 		
 		gameData.players.Add (newPlayer);

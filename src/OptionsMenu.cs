@@ -107,12 +107,15 @@ public class OptionsMenu{
 
       GUILayout.BeginHorizontal();
       pd.mute = GUILayout.Toggle(pd.mute, "Mute");
-      // While muted, volume is forced to zero each pass, so the slider snaps back to zero and the
-      // stored volume is saved as zero.
+      // While muted, volume is forced to zero each pass, so the slider snaps back to zero; the
+      // stored volume is kept and comes back on unmute.
       if(pd.mute)
 		AudioListener.volume = 0.0f;
+      else
+		AudioListener.volume = pd.volume;
       GUILayout.Label("Volume: " + (int)(AudioListener.volume*100));
       AudioListener.volume = GUILayout.HorizontalSlider(AudioListener.volume, 0.0f, 1.0f);
+      if(!pd.mute)
 		pd.volume = AudioListener.volume;
       GUILayout.EndHorizontal();
     }

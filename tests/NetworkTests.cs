@@ -11,7 +11,7 @@ public class NetworkTests
     {
         var host = new Play();
         port = OtherPeer.FreePort();
-        host.Do("press SkipScreen", "click Start Game", "click Multi Player", "click Host", "set 28 " + port, "click Start Server");
+        host.Do("press SkipScreen", "click Start Game", "click Multi Player", "click Host", "click Hard", "set 28 " + port, "click Start Server");
         Assert.Equal(NetworkPeerType.Server, Network.peerType);
         return host;
     }
@@ -28,6 +28,7 @@ public class NetworkTests
     {
         Play host = Host();
         GameData data = Play.Find<GameData>();
+        Assert.Contains("AI Difficulty: Easy", Play.Screen);
         using OtherPeer first = Join(host);
         first.Until(() => data.players.Count == 1, "the first player");
         using OtherPeer second = Join(host);
@@ -46,8 +47,15 @@ public class NetworkTests
         first.Do("click Disconnect", "click Use NAT", "click Connect");
         first.UntilPrinted("Invalid GUID given", mark);
         first.Until(() => data.players.Count == 1, "the player to leave");
+        second.UntilShown("Box \"AI 2\"");
         first.Do("set 22 " + Network.player.guid, "click Connect");
         first.Until(() => data.players.Count == 2, "the player to come back by GUID");
+
+        using OtherPeer third = Join(host);
+        third.Until(() => data.players.Count == 3, "the third player");
+        using OtherPeer fourth = Join(host);
+        fourth.UntilShown("Disconnected from Server");
+        Assert.DoesNotContain("Invalid role specified", fourth.Output);
     }
 
     [Fact]
