@@ -41,7 +41,7 @@ public class Map {
         XmlSerializer serializer = new XmlSerializer(typeof(Map));
         // Saves go to persistentDataPath while loads read from dataPath/Resources/Maps, so a saved
         // map is not picked up by Deserialize.
-        TextWriter textWriter = new StreamWriter(Application.persistentDataPath + "/" + name + ".xml");
+        using TextWriter textWriter = new StreamWriter(Application.persistentDataPath + "/" + name + ".xml");
         serializer.Serialize(textWriter, this);
         textWriter.Close();
     }
@@ -49,7 +49,7 @@ public class Map {
     //Deserializes the data stored in the selected file.
     public void Deserialize() {
         XmlSerializer serializer = new XmlSerializer(typeof(Map));
-        FileStream stream = new FileStream(Application.dataPath + "/Resources/Maps/" + name + ".xml", FileMode.Open, FileAccess.Read, FileShare.Read);
+        using FileStream stream = new FileStream(Application.dataPath + "/Resources/Maps/" + name + ".xml", FileMode.Open, FileAccess.Read, FileShare.Read);
         // Fields are copied across one by one because a deserializer can't fill in this existing
         // instance directly.
         Map m = (Map)serializer.Deserialize(stream);

@@ -287,8 +287,11 @@ public class MapEditorGUI : MonoBehaviour
 		
 		if(GUILayout.Button("Reset Room"))
 		{
-			// Only the Map is replaced; the room list and scene objects are kept.
-			currentMap = new Map();
+			// The rooms in the scene go with the old map, and the editor starts over as it began.
+			foreach(EditableRoom er in roomList)
+				Destroy(er.roomDisplay);
+			roomList.Clear();
+			Reset();
 		}
 	}
 	

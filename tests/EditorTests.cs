@@ -37,5 +37,9 @@ public class EditorTests
         Assert.Contains("Box \"9\"", Play.Screen);
         Assert.Contains("FileNotFoundException", play.Do("click File", "set TextField Nothing", "click Load"));
         Assert.Contains("Button \"Save\"", Play.Screen);
+
+        play.Do("click Edit", "click Reset Room", "click Map Settings");
+        Assert.Contains("Box \"1\"", Play.Screen);
+        Assert.Single(Play.FindAll<Room>());
     }
 }
