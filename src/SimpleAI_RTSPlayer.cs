@@ -118,7 +118,7 @@ public class SimpleAI_RTSPlayer : MonoBehaviour
 		}
 		
 
-		// No target is set while no room has ever been there to attack.
+		// The target stays null until some room has been there to attack.
 		if(attackOne_targetRoom != null)
 			transform.GetComponent<BotTeamController>().AlterTargetDistribution(attackOne_targetRoom.GetRoomID(), Mathf.FloorToInt(attackPercent));
 
