@@ -88,13 +88,15 @@ public class MatchTests
         Assert.Equal(3, a.botSupply_);
         Assert.Equal(5, Play.FindAll<SimpleBot>().Length);
         Assert.Contains(Play.FindAll<GameObject>(), g => g.name == "BotExplosion(Clone)");
-        ParticleBeam beam = Play.FindAll<ParticleBeam>()[0];
-        Assert.False(beam.Fire(beam.transform.position + new Vector3(30, 0, 0), 40));
-        Assert.Equal(1f, beam.transform.forward.x, 3);
 
         FPSPlayerStatus player = Play.Find<GameData>().fpsPlayerA;
         player.transform.position = new Vector3(0, 3, 139.3f);
         play.Do("wait 1");
         Assert.True(player.playerHit);
+
+        ParticleBeam beam = Play.FindAll<ParticleBeam>()[0];
+        beam.transform.position = new Vector3(500, 1, 500);
+        Assert.False(beam.Fire(new Vector3(530, 1, 500), 40));
+        Assert.Equal(1f, beam.transform.forward.x, 3);
     }
 }
