@@ -76,9 +76,9 @@ public class BotTeamController : MonoBehaviour
 	{
 		roomSystem_ = FindObjectOfType(typeof(RoomSystem)) as RoomSystem;
 		
-		// IDs run from 0 to GetMaximumRoomID() - 1; any other ID fails the ContainsKey checks
+		// IDs run from 0 to GetRoomCount() - 1; any other ID fails the ContainsKey checks
 		// below.
-		for(int i = 0; i < roomSystem_.GetMaximumRoomID(); i++)
+		for(int i = 0; i < roomSystem_.GetRoomCount(); i++)
 		{
 			spawnDistribution_[i] = 0;
 			targetDistribution_[i] = 0;
@@ -110,7 +110,7 @@ public class BotTeamController : MonoBehaviour
 	
 	public void ZeroAllDistributions()
 	{
-		for(int i = 0; i < roomSystem_.GetMaximumRoomID(); i++)
+		for(int i = 0; i < roomSystem_.GetRoomCount(); i++)
 		{
 			spawnDistribution_[i] = 0;
 			targetDistribution_[i] = 0;

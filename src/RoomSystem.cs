@@ -185,7 +185,7 @@ public class RoomSystem : MonoBehaviour {
             }
 
             // Until we get to all possible paths (spanning the entire tree)
-            while (r.Value.bestPath.Count < GetMaximumRoomID()) {
+            while (r.Value.bestPath.Count < GetRoomCount()) {
                 if (rq.Count <= 0) {
                     // Not a valid topology: All rooms must be reachable
                     return false;
@@ -366,9 +366,9 @@ public class RoomSystem : MonoBehaviour {
 	/// <summary>
 	/// To be used by things outside the room system
 	/// </summary>
-	/// <returns>the maximum number of rooms</returns>
-	public int GetMaximumRoomID(){
-		// Equal to the number of rooms added, since ids start at 0 and are never reused.
+	/// <returns>the number of rooms added</returns>
+	public int GetRoomCount(){
+		// Room ids run from 0 to this count minus 1 and are never reused.
 		return roomIDCounter_;
 	}
 

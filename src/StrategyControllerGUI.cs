@@ -95,7 +95,7 @@ public class StrategyControllerGUI : MonoBehaviour {
       GUI.skin = roomDetailSkin;
       
       //Deciding which room info to display and do actions for
-      int id = roomSystem.GetMaximumRoomID() - 1;
+      int id = roomSystem.GetRoomCount() - 1;
 
 	  //when camera is disabled, can't convert coordinates!
       if(strategyCam != null && id >= 0){

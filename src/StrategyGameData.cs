@@ -40,7 +40,7 @@ public class StrategyGameData : MonoBehaviour
         }
 
         // One entry per room ID, so list indices match room IDs.
-        for (int q = 0; q < roomSystem.GetMaximumRoomID(); q++)
+        for (int q = 0; q < roomSystem.GetRoomCount(); q++)
         {
             roomTokenList.Add(new RoomTokens());
         }

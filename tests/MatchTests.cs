@@ -11,7 +11,7 @@ public class MatchTests
         var play = Play.Match(difficulty: "Hard");
         Assert.Equal("SandboxTestScene", Play.Scene);
         RoomSystem rooms = Play.Find<RoomSystem>();
-        Assert.Equal(9, rooms.GetMaximumRoomID());
+        Assert.Equal(9, rooms.GetRoomCount());
         Assert.True(rooms.roomsConnected);
         Assert.Equal(9, Play.FindAll<RoomData>().Length);
         Assert.Equal(12, Play.FindAll<HallwayZone>().Length);
