@@ -28,11 +28,11 @@ public class FPSPlayerStatus : MonoBehaviour{
 	//Player's maximum health
 	public float maxHealth {get; private set;}
 	//Speed that this player's health will recharge at.
-	public float healthRechargeTime {get; private set;}
+	public float healthRechargeRate {get; private set;}
 	//Amount of charge player has. 100 is max and 0 is minimum
 	public float charge {get; private set;}
 	//Speed that this player's charge will recharge at.
-	public float chargeRechargeTime {get; private set;}
+	public float chargeRechargeRate {get; private set;}
 
 	//Timer that keeps track of how long player has been damaged for
 	private float playerDamageTimer;
@@ -92,9 +92,9 @@ public class FPSPlayerStatus : MonoBehaviour{
 		weaponRange = 150;
 		health = 100;
 		maxHealth = 100;
-		healthRechargeTime = 20;
+		healthRechargeRate = 20;
 		charge = 100;
-		chargeRechargeTime = 50;
+		chargeRechargeRate = 50;
 		level = 1;
 		experience = 0;
 	}
@@ -169,7 +169,7 @@ public class FPSPlayerStatus : MonoBehaviour{
 		// Health only regenerates while above zero, so a dead player stays at zero until
 		// RespawnPlayer sets it back to maxHealth.
 		if(health < maxHealth && health > 0){
-			health += Time.deltaTime * healthRechargeTime;
+			health += Time.deltaTime * healthRechargeRate;
 		} else if(health > maxHealth) {
 			health = maxHealth;
 		}
@@ -177,7 +177,7 @@ public class FPSPlayerStatus : MonoBehaviour{
 		// Charge can overshoot 100 by one frame's worth before being clamped back to 100 on the
 		// next frame.
 		if(charge < 100){
-			charge += Time.deltaTime * chargeRechargeTime;
+			charge += Time.deltaTime * chargeRechargeRate;
 		}else{
 			charge = 100;
 		}
@@ -254,8 +254,8 @@ public class FPSPlayerStatus : MonoBehaviour{
 			GUILayout.BeginHorizontal();
 			GUILayout.Label(healthTex,GUILayout.MaxWidth(32),GUILayout.MaxHeight(32));
 			
-			// Draws five level slots, matching limitLevel's value of 5.
-			for(int i=1; i <= 5; i++){
+			// Draws one level slot for each level up to limitLevel.
+			for(int i=1; i <= limitLevel; i++){
 				if(level >= i)
 					GUILayout.Label(haveLevel, GUILayout.MaxWidth(32), GUILayout.MaxHeight(32));
 				else
@@ -445,10 +445,10 @@ public class FPSPlayerStatus : MonoBehaviour{
 			
 			// Stats scale linearly with level out of 5. At level 2 that gives 0.4, so maxHealth is
 			// 200, the health recharge rate is 28 and the charge recharge rate is 200.
-			float percentLevel = (float)level / (float)limitLevel;
+			float percentLevel = (float)level / limitLevel;
 			maxHealth = percentLevel * limitHealth;
-			healthRechargeTime = percentLevel*limitHealthRecharge;
-			chargeRechargeTime = percentLevel*limitChargeRecharge;
+			healthRechargeRate = percentLevel*limitHealthRecharge;
+			chargeRechargeRate = percentLevel*limitChargeRecharge;
 		}
 	}
 	
