@@ -119,8 +119,8 @@ public class Room : MonoBehaviour {
     private float lightBlinkTimer;
     private bool pulsateLight;
     private bool pulsateLightStopping;
-    private Color lightColor1;
-    private Color lightColor0;
+    private Color controllerLightColor;
+    private Color attackerLightColor;
     private float lightFrequencyStart;
     private float lightFrequencyEnd;
     private float lastChange;
@@ -264,26 +264,25 @@ public class Room : MonoBehaviour {
     /// Determines light settings for color blinking.
     /// </summary>
     void PulsateRoomLight(float frequencyStart, float frequencyEnd) {
-        // lightColor1 is the current controller's colour and lightColor0 the attacker's; Update
-        // blends between them.
+        // Update blends between the current controller's colour and the attacker's.
         if (controller_ == Team.SIDE_A) {
-            lightColor1 = TeamAColor;
+            controllerLightColor = TeamAColor;
         }else if (controller_ == Team.SIDE_B) {
-            lightColor1 = TeamBColor;
+            controllerLightColor = TeamBColor;
         }else if (controller_ == Team.NO_TEAM) {
-            lightColor1 = NoTeamColor;
+            controllerLightColor = NoTeamColor;
         } else {
             Debug.LogError("TEAM NOT FOUND!");
         }
 
         if (attacker_ == Team.SIDE_A) {
-            lightColor0 = TeamAColor;
+            attackerLightColor = TeamAColor;
         }
         else if (attacker_ == Team.SIDE_B) {
-            lightColor0 = TeamBColor;
+            attackerLightColor = TeamBColor;
         }
         else if (attacker_ == Team.NO_TEAM) {
-            lightColor0 = NoTeamColor;
+            attackerLightColor = NoTeamColor;
         }
         else {
             Debug.LogError("TEAM NOT FOUND!");
@@ -321,10 +320,10 @@ public class Room : MonoBehaviour {
             float lerpFactor = (Mathf.Cos(lightBlinkTimer * freq) + 1) / 2;
 
             if (!pulsateLightStopping) {
-                roomLight.color = lerpFactor * lightColor1 + (1 - lerpFactor) * lightColor0;
+                roomLight.color = lerpFactor * controllerLightColor + (1 - lerpFactor) * attackerLightColor;
             } else {
                 // endValue 0 leaves the attacker's colour, 1 the controller's.
-                roomLight.color = lightEndValue * lightColor1 + (1 - lightEndValue) * lightColor0;
+                roomLight.color = lightEndValue * controllerLightColor + (1 - lightEndValue) * attackerLightColor;
                 pulsateLight = false;
                 pulsateLightStopping = false;
             }
