@@ -95,13 +95,13 @@ public class MapEditorGUI : MonoBehaviour
 		eroom.roomDisplay = Instantiate(Resources.Load("Prefabs/HexagonRoom2"), maproom.pos, new Quaternion(0f, -0.7071068f, 0f, 0.7071068f)) as GameObject;
 		roomList.Add(eroom);
 		
-		Room t = eroom.roomDisplay.transform.GetComponentInChildren<Room>();
-		t.SetWallState(false, "A");
-		t.SetWallState(false, "B");
-		t.SetWallState(false, "C");
-		t.SetWallState(false, "D");
-		t.SetWallState(false, "E");
-		t.SetWallState(false, "F");
+		Room room = eroom.roomDisplay.transform.GetComponentInChildren<Room>();
+		room.SetWallState(false, "A");
+		room.SetWallState(false, "B");
+		room.SetWallState(false, "C");
+		room.SetWallState(false, "D");
+		room.SetWallState(false, "E");
+		room.SetWallState(false, "F");
 		
 		return eroom;
 	}
@@ -194,7 +194,7 @@ public class MapEditorGUI : MonoBehaviour
 						Vector3 pt2 = camera.WorldToScreenPoint(newPos);
 						// Screen y runs down in GUI rects but up in WorldToScreenPoint, hence the
 						// Screen.height flip.
-						Rect htb = new Rect( pt2.x-buttonSize/2, -pt2.y-buttonSize/2+Screen.height, buttonSize, buttonSize);
+						Rect buttonRect = new Rect( pt2.x-buttonSize/2, -pt2.y-buttonSize/2+Screen.height, buttonSize, buttonSize);
 						string result = "YouShouldSetTheButtonText!";
 						if(selectedRoom.room.neighbors[i])
 						{
@@ -204,7 +204,7 @@ public class MapEditorGUI : MonoBehaviour
 						{
 							result = "Close";
 						}
-						if(GUI.Button(htb, result))
+						if(GUI.Button(buttonRect, result))
 						{
 							selectedRoom.room.neighbors[i] = !selectedRoom.room.neighbors[i];
 							selectedRoom.roomDisplay.transform.GetComponentInChildren<Room>().SetWallHallway(selectedRoom.room.neighbors[i], (Wall)i);
@@ -214,8 +214,8 @@ public class MapEditorGUI : MonoBehaviour
 					{
 						Vector3 newPos = selectedRoom.room.pos + new Vector3((dist)*Mathf.Cos(angle), 0, ((dist)*Mathf.Sin(angle)));
 						Vector3 pt2 = camera.WorldToScreenPoint(newPos);
-						Rect htb = new Rect( pt2.x-buttonSize/2, -pt2.y+Screen.height-buttonSize/2, buttonSize, buttonSize);
-						if(GUI.Button(htb, "Add"))
+						Rect buttonRect = new Rect( pt2.x-buttonSize/2, -pt2.y+Screen.height-buttonSize/2, buttonSize, buttonSize);
+						if(GUI.Button(buttonRect, "Add"))
 						{
 							selectedRoom.neighborExists[i] = true;
 							// The new room's sides are taken from every room already near it, not
@@ -224,13 +224,13 @@ public class MapEditorGUI : MonoBehaviour
 							bool [] toNeighbors = new bool[6];
 							EditableRoom er = PlaceRoom(newPos, toNeighbors);
 							er.neighborExists = adjacentrooms;
-							Room t = er.roomDisplay.transform.GetComponentInChildren<Room>();
-							t.SetWallState(false, "A");
-							t.SetWallState(false, "B");
-							t.SetWallState(false, "C");
-							t.SetWallState(false, "D");
-							t.SetWallState(false, "E");
-							t.SetWallState(false, "F");
+							Room room = er.roomDisplay.transform.GetComponentInChildren<Room>();
+							room.SetWallState(false, "A");
+							room.SetWallState(false, "B");
+							room.SetWallState(false, "C");
+							room.SetWallState(false, "D");
+							room.SetWallState(false, "E");
+							room.SetWallState(false, "F");
 						}
 					}
 					
