@@ -12,7 +12,7 @@ public class Map {
 
 		private static int idCount;
 
-		public bool[] neighbors = new bool[6];
+		public bool[] neighbors = new bool[(int)Wall.WALL_NUM];
 
 		/// <summary>
 		/// IDs come from a static counter shared by all rooms, so they are unique per run but not

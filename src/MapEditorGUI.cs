@@ -30,7 +30,7 @@ public class MapEditorGUI : MonoBehaviour
 	{
 		public Map.Room room;
 		public GameObject roomDisplay;
-		public bool [] neighborExists = new bool[6];
+		public bool [] neighborExists = new bool[(int)Wall.WALL_NUM];
 	}
 	
 	//Current state vars
@@ -78,7 +78,7 @@ public class MapEditorGUI : MonoBehaviour
 		
 		// The map always starts with one closed room at the origin so there is something to
 		// select.
-		PlaceRoom(new Vector3(0, 0, 0), new bool[6]);
+		PlaceRoom(new Vector3(0, 0, 0), new bool[(int)Wall.WALL_NUM]);
 	}
 	
 	private EditableRoom PlaceRoom(Vector3 pos, bool[] neighbors)
@@ -112,7 +112,7 @@ public class MapEditorGUI : MonoBehaviour
 	/// </summary>
 	private bool[] OpenAdjacentRooms(Vector3 worldPos)
 	{
-		bool [] ret = new bool[6];
+		bool [] ret = new bool[(int)Wall.WALL_NUM];
 		float errorRadius = 80f;
 		
 		foreach (EditableRoom er in roomList) 
@@ -186,7 +186,7 @@ public class MapEditorGUI : MonoBehaviour
 				// Side i is found by starting at -90 degrees and stepping -60 degrees, so i=1 is
 				// at -150 degrees; this order must match the Wall enum.
 				float angle = -Mathf.PI/2;
-				for(int i = 0; i < 6; i++)
+				for(int i = 0; i < (int)Wall.WALL_NUM; i++)
 				{
 					if(selectedRoom.neighborExists[i])
 					{
@@ -221,7 +221,7 @@ public class MapEditorGUI : MonoBehaviour
 							// The new room's sides are taken from every room already near it, not
 							// just the selected one.
 							bool [] adjacentrooms = OpenAdjacentRooms(newPos);
-							bool [] toNeighbors = new bool[6];
+							bool [] toNeighbors = new bool[(int)Wall.WALL_NUM];
 							EditableRoom er = PlaceRoom(newPos, toNeighbors);
 							er.neighborExists = adjacentrooms;
 							Room room = er.roomDisplay.transform.GetComponentInChildren<Room>();

@@ -92,7 +92,7 @@ public class RoomSystem : MonoBehaviour {
     static public Wall OppositeWall(Wall wall) {
         // Walls are numbered 0..5 around the hexagon, so adding 3 modulo 6 gives the opposite
         // side; e.g. value 4 gives 1.
-        return (Wall)(((int)wall + 3) % 6);
+        return (Wall)(((int)wall + 3) % (int)Wall.WALL_NUM);
 
         // Rooms are set out as:
         //          Room
