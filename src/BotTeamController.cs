@@ -378,7 +378,7 @@ public class BotTeamController : MonoBehaviour
 		{
 			// Floor per room, for example 33% of 4 spawns is 1.32, which floors to 1; the leftover
 			// goes to the round robin below.
-			int toSpawn = Mathf.FloorToInt((((float)distribution.Value) / 100.0f) * ((float)waveSize));
+			int toSpawn = Mathf.FloorToInt(distribution.Value / 100.0f * waveSize);
 			
 			// Rooms at 0% or below are skipped, so they get none of the share.
 			if(distribution.Value <= 0)

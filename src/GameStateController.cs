@@ -18,9 +18,9 @@ public class GameStateController : MonoBehaviour {
 
 		//Start the correct command list script based on if the game is a hosted game 
 		if (isServer) {
-			commandList = (CommandList)gameObject.AddComponent<MasterCommandList>();
+			commandList = gameObject.AddComponent<MasterCommandList>();
 		} else {
-			commandList = (CommandList)gameObject.AddComponent<ClientCommandList>();
+			commandList = gameObject.AddComponent<ClientCommandList>();
 		}
 
 		BotTeamController[] teamControllers = FindObjectsOfType (typeof(BotTeamController)) as BotTeamController[];

@@ -86,7 +86,7 @@ public class StrategyGameData : MonoBehaviour
         {
             // Truncates toward zero, so three equal rooms each get 33 and the sum can fall short
             // of 100. Zero tokens gives every room 0.
-            roomTokenList[q].spawnPercent = totalTokens != 0 ? (int)((float)roomTokenList[q].spawnTokens / (float)totalTokens * 100.0f) : 0;
+            roomTokenList[q].spawnPercent = totalTokens != 0 ? (int)((float)roomTokenList[q].spawnTokens / totalTokens * 100.0f) : 0;
             if (totalTokens != 0)
             {
                 teamController.AlterSpawnDistribution(q, roomTokenList[q].spawnPercent);
