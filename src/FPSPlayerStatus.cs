@@ -209,7 +209,6 @@ public class FPSPlayerStatus : MonoBehaviour{
                     // Only one hallway holds this player's slow field at a time; the previous one
                     // is switched off before the new one is set.
                     slowFieldLocation = entity.hallway_;
-                    entity.hallway_ = slowFieldLocation;
                     slowFieldLocation.slowField = true;
                 }
             }
@@ -223,7 +222,6 @@ public class FPSPlayerStatus : MonoBehaviour{
                         fastFieldLocation.fastField = false;
                     }
                     fastFieldLocation = entity.hallway_;
-                    entity.hallway_ = fastFieldLocation;
                     fastFieldLocation.fastField = true;
                 }
             }

@@ -62,8 +62,7 @@ public class GameStateController : MonoBehaviour {
 		//For handling player interactions with bots
 		BotTeamController playerController = null;
 		
-		BotTeamController[] teamControllers2 = FindObjectsOfType (typeof(BotTeamController)) as BotTeamController[];
-		foreach(BotTeamController teamController in teamControllers2)
+		foreach(BotTeamController teamController in teamControllers)
 		{
 			if (teamController.team_ == Team.SIDE_A) {
 				if(commandList.gameData.playerTeam == Team.SIDE_A) {

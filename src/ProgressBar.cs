@@ -18,8 +18,7 @@ public class ProgressBar : MonoBehaviour
         get
         {
             // Maps progressValue into 0..1 unclamped; equal start and end values divide by zero.
-            var progress = (progressValue - startValue) / (endValue - startValue);
-            return (progress);
+            return (progressValue - startValue) / (endValue - startValue);
         }
         set
         {

@@ -17,11 +17,9 @@ public class RoomData : MonoBehaviour {
 			room_ = ((RoomSystem)FindObjectOfType(typeof(RoomSystem))).GetRoomByID(id);
 
 		if(displayed){
-			float ctime = room_.CaptureTime;
-			float cvalue = room_.captureTimer_;
 			// Cutoff moves from 0 to 1 as captureTimer_ goes from 0 to CaptureTime; for example a
 			// timer of 5 with CaptureTime 20 gives 0.25.
-			renderer.material.SetFloat("_Cutoff", Mathf.InverseLerp(0, ctime, cvalue));
+			renderer.material.SetFloat("_Cutoff", Mathf.InverseLerp(0, room_.CaptureTime, room_.captureTimer_));
 		}
 		
 		// Shown only while capturing or in battle, and renderer.enabled is touched only when the

@@ -323,15 +323,7 @@ public class RoomSystem : MonoBehaviour {
 		    entities = room.entityListTeamB;
 		}
 
-		float dist;
-		Entity e = ClosestInList(entities, position, out dist);
-		if (e) {
-			distance = dist;
-			return e;
-		} else {
-            distance = dist;
-            return e;
-		}
+		return ClosestInList(entities, position, out distance);
 	}
 
 	/// <summary>
@@ -351,15 +343,7 @@ public class RoomSystem : MonoBehaviour {
 			entities = hallway.entityListTeamB;
 		}
 
-		float dist;
-		Entity e = ClosestInList(entities, position, out dist);
-		if (e) {
-			distance = dist;
-			return e;
-		} else {
-			distance = dist;
-			return e;
-		}
+		return ClosestInList(entities, position, out distance);
 	}
 
 

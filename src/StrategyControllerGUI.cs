@@ -160,9 +160,7 @@ public class StrategyControllerGUI : MonoBehaviour {
               if(room.controller_ == friendlyController.team_ ||
                  room.attacker_ == friendlyController.team_ ) {
 
-                float ctime = room.CaptureTime;
-                float cvalue = room.captureTimer_;
-                captureTimerMat.SetFloat("_Cutoff", Mathf.InverseLerp(0, ctime, cvalue));
+                captureTimerMat.SetFloat("_Cutoff", Mathf.InverseLerp(0, room.CaptureTime, room.captureTimer_));
 
             	roomDetailRect = new Rect(point.x - roomSize*2/2, Screen.height - point.y - roomSize*2/2,
 				                          (roomSize*2), (roomSize*2));
