@@ -23,7 +23,7 @@ public class ClientCommandList : CommandList {
 	//server -- order will be preserved.
 	public override void RequestCommand(Command command) {
 		command.frame = frameCounter;
-		networkQueue.Insert(networkQueue.Count,command);
+		networkQueue.Add(command);
 	}
 
 	//If there are any commands waiting in the out queue, loop through and request them until none are left or

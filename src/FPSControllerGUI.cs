@@ -52,7 +52,7 @@ public class FPSControllerGUI : MonoBehaviour {
 		if (Input.GetButtonDown("MinimapExpand")) {
 			// This cycles 1, 2, 0, 1; going back to 1 re-centres the camera over the player at
 			// height 50.
-			mapExpanded = (mapExpanded += 1) % 3;
+			mapExpanded = (mapExpanded + 1) % 3;
 			if (mapExpanded == 1) {
 				Vector3 pos = transform.position;
 				pos.y = 50.0f;

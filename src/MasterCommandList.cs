@@ -67,7 +67,7 @@ public class MasterCommandList : CommandList {
 		command.frame = frameCounter + frameDelay;
 		InsertCommandInOrder (command);
 		if (Network.isServer) {
-			networkQueue.Insert(networkQueue.Count,command);
+			networkQueue.Add(command);
 		}
 	}
 
