@@ -425,13 +425,6 @@ public class BotTeamController : MonoBehaviour
 		}
 		
 		GetComponent<AudioSource>().Play();
-		
-		int totalWaveCheck = 0;
-		
-		foreach(KeyValuePair<int, int> distribution in spawnDistribution_)
-		{
-			totalWaveCheck += distribution.Value;
-		}
 	}
 	
 	

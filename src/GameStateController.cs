@@ -59,21 +59,13 @@ public class GameStateController : MonoBehaviour {
 
 		RoomSystem rs = FindObjectOfType (typeof(RoomSystem)) as RoomSystem;
 		rs.PrepareRoomSystemForPlay ();
-		//For handling player interactions with bots
-		BotTeamController playerController = null;
 		
 		foreach(BotTeamController teamController in teamControllers)
 		{
 			if (teamController.team_ == Team.SIDE_A) {
-				if(commandList.gameData.playerTeam == Team.SIDE_A) {
-					playerController = teamController;
-				}
 				teamController.player_ = commandList.gameData.fpsPlayerA;
 			} else if(teamController.team_ == Team.SIDE_B) {
 				teamController.player_ = commandList.gameData.fpsPlayerB;
-				if(commandList.gameData.playerTeam == Team.SIDE_A) {
-					playerController = teamController;
-				}
 			}
 		}
 
