@@ -224,13 +224,6 @@ public class MapEditorGUI : MonoBehaviour
 							bool [] toNeighbors = new bool[(int)Wall.WALL_NUM];
 							EditableRoom er = PlaceRoom(newPos, toNeighbors);
 							er.neighborExists = adjacentrooms;
-							Room room = er.roomDisplay.transform.GetComponentInChildren<Room>();
-							room.SetWallState(false, "A");
-							room.SetWallState(false, "B");
-							room.SetWallState(false, "C");
-							room.SetWallState(false, "D");
-							room.SetWallState(false, "E");
-							room.SetWallState(false, "F");
 						}
 					}
 					
