@@ -1,4 +1,4 @@
-// Job 21: the map editor, through the runner's editor scene.
+// The map editor, through the runner's editor scene.
 using System.IO;
 using System.Linq;
 using UnityEngine;

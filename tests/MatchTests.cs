@@ -1,4 +1,4 @@
-// Jobs 5-18 and 22: the single-player match, through the runner's match scene.
+// The single-player match, through the runner's match scene.
 using System.Linq;
 using UnityEngine;
 using Xunit;

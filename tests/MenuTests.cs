@@ -1,4 +1,4 @@
-// Jobs 1-4: the logo screen, the main menu, the options and the single-player set-up.
+// The logo screen, the main menu, the options and the single-player set-up.
 using UnityEngine;
 using Xunit;
 

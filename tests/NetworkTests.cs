@@ -1,4 +1,4 @@
-// Jobs 19 and 20: the multi-player lobby and the networked match, with a second copy of the program.
+// The multi-player lobby and the networked match, with a second copy of the program.
 using System.Linq;
 using UnityEngine;
 using Xunit;

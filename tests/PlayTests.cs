@@ -1,4 +1,4 @@
-// Jobs 9-18 and 22: capture, the computer General, the two roles, missions, pause, cinematic mode, small parts.
+// Capture, the computer General, the two roles, missions, pause, cinematic mode, small parts.
 using System.Linq;
 using UnityEngine;
 using Xunit;
